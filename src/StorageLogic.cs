@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
+using Microsoft.EntityFrameworkCore;
+
 using Obravel.Storage.DAL;
 using Obravel.Storage.DAL.Services;
 using Obravel.Common;
@@ -45,7 +47,7 @@ namespace Obravel.Storage.Logic
 
             // For each key changed after version, the subquery keeps only the row with the highest
             // Id, so each key appears once, with its newest value.
-            var data = StorageServer.StorageContextCurrent().StoragePairs.SqlQuery(
+            var data = StorageServer.StorageContextCurrent().StoragePairs.FromSqlRaw(
                 @"SELECT DISTINCT sp.* FROM ""dbo"".""StoragePairs"" as sp JOIN (SELECT sp1.""Key"", Max(sp1.""Id"") as ""Id"" FROM ""dbo"".""StoragePairs"" as sp1 WHERE sp1.""Version"" > {0} GROUP BY sp1.""Key"") as x on x.""Id"" = sp.""Id""", version).AsQueryable();
 
 			updatedValues = data.ToDictionary(x => x.Key, x => x.Value);
@@ -66,7 +68,7 @@ namespace Obravel.Storage.Logic
             if (version < currentVersion)
                 currentVersion = 0;
 
-            var data = StorageServer.StorageContextCurrent().StoragePairs.SqlQuery(
+            var data = StorageServer.StorageContextCurrent().StoragePairs.FromSqlRaw(
                 @"SELECT DISTINCT sp.* FROM ""dbo"".""StoragePairs"" as sp JOIN (SELECT sp1.""Key"", Max(sp1.""Id"") as ""Id"" FROM ""dbo"".""StoragePairs"" as sp1 WHERE sp1.""Version"" > {0} AND sp1.""Version"" <= {1} GROUP BY sp1.""Key"") as x on x.""Id"" = sp.""Id""", currentVersion, version).AsQueryable();
 
             updatedValues = data.ToDictionary(x => x.Key, x => x.Value);

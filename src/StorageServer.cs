@@ -21,8 +21,8 @@ namespace Obravel.Storage.Logic
                 return _current;
 
 			_current = new StorageContext();
-			_current.Configuration.AutoDetectChangesEnabled = false;
-			_current.Configuration.LazyLoadingEnabled = false;
+			_current.ChangeTracker.AutoDetectChangesEnabled = false;
+			_current.ChangeTracker.LazyLoadingEnabled = false;
 
 			return _current;
 		}
