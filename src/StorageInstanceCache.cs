@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Linq;
 
 using Obravel.Logger;
 
@@ -38,8 +39,12 @@ namespace Obravel.Storage.Logic
         /// </summary>
         public bool TryRemove(long key)
         {
+            // Entries are keyed "<key>.<version>", so every version of the key is removed.
             BaseStorageItem i;
-            return Cache.TryRemove(key + "", out i);
+            bool removed = false;
+            foreach (var cacheKey in Cache.Keys.Where(x => x.StartsWith(key + ".")))
+                removed |= Cache.TryRemove(cacheKey, out i);
+            return removed;
         }
 
         /// <summary>

@@ -18,10 +18,17 @@ namespace Obravel.Storage.Logic.Tests
             Assert.Same(second, cache.Add(new StorageKey(5), 1, second));
             Assert.True(cache.TryGetInstance(key, 1, out found));
             Assert.Same(second, found);
+
+            cache.Add(key, 2, first);
+            cache.Add(new StorageKey(55), 1, first);
+            Assert.True(cache.TryRemove(5));
+            Assert.False(cache.TryGetInstance(key, 1, out found));
             Assert.False(cache.TryGetInstance(key, 2, out found));
+            Assert.True(cache.TryGetInstance(new StorageKey(55), 1, out found));
+            Assert.False(cache.TryRemove(5));
 
             cache.Clear();
-            Assert.False(cache.TryGetInstance(key, 1, out found));
+            Assert.False(cache.TryGetInstance(new StorageKey(55), 1, out found));
         }
     }
 }
