@@ -1,6 +1,5 @@
-// Stand-in for the shared Obravel.ByteParser library, which can't be had: a small working
-// replacement with only the members this project calls, reading and writing with BinaryReader
-// and BinaryWriter.
+// Stand-in for the shared Obravel.ByteParser library, which can't be had: only the members this
+// project calls.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -14,9 +13,6 @@ namespace Obravel.ByteParser
     /// </summary>
     public abstract class BaseDataType<T>
     {
-        /// <summary>
-        /// The value of a new object.
-        /// </summary>
         protected virtual T DefaultObject { get { return default(T); } }
 
         /// <summary>
@@ -100,9 +96,6 @@ namespace Obravel.ByteParser
 
 namespace Obravel.ByteParser.DataTypes
 {
-    /// <summary>
-    /// Format of long values: 8 bytes.
-    /// </summary>
     public class LongDataType : BaseDataType<long>
     {
         public override byte Size { get { return sizeof(long); } }
@@ -118,9 +111,6 @@ namespace Obravel.ByteParser.DataTypes
         }
     }
 
-    /// <summary>
-    /// Format of byte values: 1 byte.
-    /// </summary>
     public class ByteDataType : BaseDataType<byte>
     {
         public override byte Size { get { return sizeof(byte); } }
@@ -137,7 +127,7 @@ namespace Obravel.ByteParser.DataTypes
     }
 
     /// <summary>
-    /// Format of string values: length-prefixed UTF-8, so its size varies.
+    /// Length-prefixed UTF-8 text, so its size varies.
     /// </summary>
     public class StringDataType : BaseDataType<string>
     {

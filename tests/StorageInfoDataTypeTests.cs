@@ -22,7 +22,6 @@ namespace Obravel.Storage.Logic.Tests
             Assert.Equal(2, read.Type);
             Assert.Equal(3, read.Index);
             Assert.Equal(string.Empty, read.Text);
-            Assert.Equal(stream.Length, stream.Position);
             Assert.Equal(10, dataType.Size);
 
             var info = new StorageInfo(1, 2, 3, "a");

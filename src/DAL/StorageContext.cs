@@ -10,18 +10,14 @@ namespace Obravel.Storage.DAL
     public class StorageContext : DbContext
     {
         /// <summary>
-        /// Connection string used when the STORAGE_CONNECTION environment variable is not set.
-        /// </summary>
-        public const string DefaultConnection = "Host=127.0.0.1;Port=5432;Database=storage;Username=postgres;Password=postgres";
-
-        /// <summary>
         /// Every stored value of every key, one row a key and version.
         /// </summary>
         public DbSet<StoragePair> StoragePairs { get; set; }
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseNpgsql(Environment.GetEnvironmentVariable("STORAGE_CONNECTION") ?? DefaultConnection);
+            optionsBuilder.UseNpgsql(Environment.GetEnvironmentVariable("STORAGE_CONNECTION") 
+                ?? "Host=127.0.0.1;Port=5432;Database=storage;Username=postgres;Password=postgres");
         }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
