@@ -16,7 +16,7 @@ namespace Obravel.Storage.DAL
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseNpgsql(Environment.GetEnvironmentVariable("STORAGE_CONNECTION") 
+            optionsBuilder.UseNpgsql(Environment.GetEnvironmentVariable("STORAGE_CONNECTION")
                 ?? "Host=127.0.0.1;Port=5432;Database=storage;Username=postgres;Password=postgres");
         }
 
