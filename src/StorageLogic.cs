@@ -48,7 +48,7 @@ namespace Obravel.Storage.Logic
             // For each key changed after version, the subquery keeps only the row with the highest
             // Id, so each key appears once, with its newest value.
             var data = StorageServer.StorageContextCurrent().StoragePairs.FromSqlRaw(
-                @"SELECT DISTINCT sp.* FROM ""dbo"".""StoragePairs"" as sp JOIN (SELECT sp1.""Key"", Max(sp1.""Id"") as ""Id"" FROM ""dbo"".""StoragePairs"" as sp1 WHERE sp1.""Version"" > {0} GROUP BY sp1.""Key"") as x on x.""Id"" = sp.""Id""", version).AsQueryable();
+                @"SELECT DISTINCT sp.* FROM ""dbo"".""StoragePairs"" as sp JOIN (SELECT sp1.""Key"", Max(sp1.""Id"") as ""Id"" FROM ""dbo"".""StoragePairs"" as sp1 WHERE sp1.""Version"" > {0} GROUP BY sp1.""Key"") as x on x.""Id"" = sp.""Id""", version);
 
 			updatedValues = data.ToDictionary(x => x.Key, x => x.Value);
 			SkipNotSync(updatedValues, notSyncGSI);
@@ -69,7 +69,7 @@ namespace Obravel.Storage.Logic
                 currentVersion = 0;
 
             var data = StorageServer.StorageContextCurrent().StoragePairs.FromSqlRaw(
-                @"SELECT DISTINCT sp.* FROM ""dbo"".""StoragePairs"" as sp JOIN (SELECT sp1.""Key"", Max(sp1.""Id"") as ""Id"" FROM ""dbo"".""StoragePairs"" as sp1 WHERE sp1.""Version"" > {0} AND sp1.""Version"" <= {1} GROUP BY sp1.""Key"") as x on x.""Id"" = sp.""Id""", currentVersion, version).AsQueryable();
+                @"SELECT DISTINCT sp.* FROM ""dbo"".""StoragePairs"" as sp JOIN (SELECT sp1.""Key"", Max(sp1.""Id"") as ""Id"" FROM ""dbo"".""StoragePairs"" as sp1 WHERE sp1.""Version"" > {0} AND sp1.""Version"" <= {1} GROUP BY sp1.""Key"") as x on x.""Id"" = sp.""Id""", currentVersion, version);
 
             updatedValues = data.ToDictionary(x => x.Key, x => x.Value);
             SkipNotSync(updatedValues, notSyncGSI);
